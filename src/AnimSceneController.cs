@@ -7,6 +7,8 @@ public partial class AnimSceneController : MonoBehaviour {
 
     public Text missionText;
     public string mission1;
+    public GameObject other;
+    public GameObject loading;
 
     public AudioClip clip;
     public AudioClip btnPress;
@@ -15,7 +17,7 @@ public partial class AnimSceneController : MonoBehaviour {
     public bool isFade = false;
 
     /// <summary>
-    /// l is never reset, so a second message continues from the old index.
+    /// The index of the next letter to type; reset where a message starts.
     /// </summary>
     private int l;
 
@@ -39,6 +41,7 @@ public partial class AnimSceneController : MonoBehaviour {
         // This stops any typing already running so two loops never add letters at the same time.
         StopAllCoroutines();
         isMissionTyping = false;
+        l = 0;
         StartCoroutine(MissionCorutine(showtime, str));
     }
     private IEnumerator MissionCorutine(float t , string str)

@@ -244,9 +244,10 @@ public class CrossPromoManager : MonoBehaviour {
 			for (int i = 0; i < adViewObjects.Count; ++i)
 			{
 				// Views beyond the number of picked promos are hidden, so no slot is left empty
-				// but visible.
+				// but visible; a view that gets a promo is shown again.
 				if ((list != null) && (i < list.Count))
 				{
+					adViewObjects[i].SetActive (true);
 					CrossPromoExitAdView view = adViewObjects[i].GetComponent<CrossPromoExitAdView>();
 					crossPromoExitAds.Add(list[i].ID, view);
 
@@ -292,6 +293,28 @@ public class CrossPromoManager : MonoBehaviour {
 		}
 	}
 
+	private void CacheInterstitial()
+	{
+		// Built the same way as the list, from its own prefab; it reports cached once its image loads.
+		if (!isCrossPromoInterCached)
+		{
+			CrossPromoModel model = GetInterstitialCrossPromo();
+			if (model != null)
+			{
+				GameObject prefab = Resources.Load("Prefabs/CrossPromoInterstitial") as GameObject;
+				GameObject child = CrossPromoSDK.Utility.CreateChildUI(prefab, transform);
+
+				crossPromoInter = child.GetComponent<CrossPromoInterstitialAdView>();
+
+				crossPromoInter.OnCrossPromoInterCached += OnCrossPromoInterCachedEvent;
+				crossPromoInter.OnCrossPromoInterShown += OnCrossPromoInterShownEvent;
+				crossPromoInter.OnCrossPromoInterClosed += OnCrossPromoInterClosedEvent;
+
+				crossPromoInter.InitAd (model);
+			}
+		}
+	}
+
 	private CrossPromoModel GetInterstitialCrossPromo()
 	{
 		if ((crossPromoAds == null) || (crossPromoAds.Count <= 0))
@@ -301,6 +324,7 @@ public class CrossPromoManager : MonoBehaviour {
 		CrossPromoModel model = null;
 
 		index = Random.Range(0, crossPromoAds.Count);
+		model = crossPromoAds[index];
 
 		return model;
 	}
@@ -433,6 +457,7 @@ public class CrossPromoManager : MonoBehaviour {
 
 
         CacheListView();
+        CacheInterstitial();
 
         // After the first genre loads, the other genres are fetched in the background. When they
         // are done, OnAllGenresLoadedHandler asks for fallback genres.

@@ -6,6 +6,8 @@ public partial class ExitDialog : MonoBehaviour
 {
     #region Fields
     [SerializeField] Image[] imagesRef;
+    [SerializeField] GameObject[] gameObjectsRef;
+    [SerializeField] System.Collections.Generic.List<GameObject> adsGameObjects;
 
     public System.Action OnExitDialogShown;
 	#endregion

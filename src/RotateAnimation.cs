@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class RotateAnimation : MonoBehaviour
 {
+    [SerializeField] private Vector3 angle;
+
     [SerializeField] private float duration;
 
     [SerializeField] private float startingDelay = 0.0f;
