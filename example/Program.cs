@@ -66,7 +66,8 @@ static class Program
     // OBJECT METHOD ARGS: the public method on the object's component that has it, or on a static class.
     static void Call(string[] words)
     {
-        Type type = Engine.Find(words[0]) == null ? typeof(AdsManager).Assembly.GetType(words[0]) : null;
+        Type type = typeof(AdsManager).Assembly.GetType(words[0]);
+        type = Engine.Find(words[0]) == null && type != null && !type.IsSubclassOf(typeof(Component)) ? type : null;
         foreach (object target in type != null ? new object[] { null } : Find(words[0]).GetComponents<MonoBehaviour>())
         {
             MethodInfo method = (type ?? target.GetType()).GetMethods(BindingFlags.Public | (type != null ? BindingFlags.Static : BindingFlags.Instance)).FirstOrDefault(m => m.Name == words[1] &&

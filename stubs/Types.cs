@@ -84,8 +84,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        // Unity reads it from the player settings; the host sets it here.
-        public static string productName { get; set; } = "Game";
+        public static string productName { get { return "Game"; } }
 
         public static event Action quitting;
 

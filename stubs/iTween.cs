@@ -33,9 +33,7 @@ public class iTween : MonoBehaviour
 
     public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, Kind.Scale, (Vector3)args["scale"], args); }
 
-    /// <summary>
-    /// The amount is in turns: 1 is 360 degrees.
-    /// </summary>
+    // The amount is in turns: 1 is 360 degrees.
     public static void RotateBy(GameObject target, Hashtable args) { Launch(target, Kind.Rotate, (Vector3)args["amount"] * 360.0f, args); }
 
     public static void MoveTo(GameObject target, Hashtable args) { Launch(target, Kind.Move, (Vector3)args["position"], args); }

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 namespace CrossPromoSDK
 {
     /// <summary>
-    /// A full-screen promo; it starts hidden, ShowAd shows it, its close button calls OnCloseClicked.
+    /// A full-screen promo; its close button calls OnCloseClicked.
     /// </summary>
     public class CrossPromoInterstitialAdView : CrossPromoAdView
     {
