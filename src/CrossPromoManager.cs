@@ -602,7 +602,9 @@ public class CrossPromoManager : MonoBehaviour {
 	
 	private void OnCrossPromoListShownHandler()
 	{
-		crossPromoListView.OnCrossPromoListShown -= OnCrossPromoListShownHandler;
+		// The view can report one show twice.
+		if (isCrossPromoListDisplayed)
+			return;
 
 		// This flag is set only here and cleared only when play is clicked.
 		isCrossPromoListDisplayed = true;
@@ -623,8 +625,6 @@ public class CrossPromoManager : MonoBehaviour {
 	
     private void OnPlayGameClicked()
     {
-		crossPromoListView.OnCrossPromoPlayGameClicked -= OnPlayGameClicked;
-
         // The list is hidden and its displayed flag cleared before game code hears about the click
         // through OnMoreGamesPlayGameClicked.
         crossPromoListView.gameObject.SetActive(false);

@@ -148,7 +148,7 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } }
 
-        public void SetParent(Transform newParent, bool worldPositionStays = true)
+        public void SetParent(Transform newParent)
         {
             if (parentTransform != null)
                 parentTransform.children.Remove(this);

@@ -267,18 +267,32 @@ public class JobTests : IDisposable
     public void J14_MoreGamesShowsUpToFivePromosAndPlayHidesIt()
     {
         CrossPromoManager promos = Promos("a:1,2,3,4,5,6,7");
-        bool displayed = false, played = false;
-        promos.OnMoreGamesDisplayed += () => displayed = true;
-        promos.OnMoreGamesPlayGameClicked += () => played = true;
+        int shows = 0, plays = 0, taps = 0;
+        promos.OnMoreGamesDisplayed += () => shows++;
+        promos.OnMoreGamesPlayGameClicked += () => plays++;
         Engine.Run(0.2f);
-        Assert.True(promos.ShowMoreGamesIfLoaded() && displayed && promos.IsMoreGamesDisplayed());
-        GameObject list = Engine.Find("List(Clone)");
+        CrossPromoListView list = Engine.Find("List(Clone)").GetComponent<CrossPromoListView>();
+        list.OnCrossPromoListItemClicked += model => taps++;
+        // Shown, tapped and played twice.
+        for (int i = 1; i <= 2; i++)
+        {
+            Assert.True(promos.ShowMoreGamesIfLoaded() && shows == i && promos.IsMoreGamesDisplayed());
+            Engine.Find("CrossPromoListItemView(Clone)").GetComponent<CrossPromoListItemView>().OnAdClicked();
+            list.OnPlayGameClicked();
+            Assert.True(plays == i && taps == i && !list.gameObject.activeSelf && !promos.IsMoreGamesDisplayed());
+        }
         Assert.Equal(5, Engine.Find("Content").transform.Cast<Transform>().Count());
         Assert.Equal("local", list.GetComponent<Image>().sprite.name);
-        list.GetComponent<CrossPromoListView>().OnPlayGameClicked();
-        Assert.True(played && !list.activeSelf && !promos.IsMoreGamesDisplayed());
         SecurePlayerPrefs.SetInt("noads", 1, true);
         Assert.False(promos.ShowMoreGamesIfLoaded());
+    }
+
+    [Fact]
+    public void MoreGamesListOfOnePromoIsCached()
+    {
+        CrossPromoManager promos = Promos("a:1,2");
+        Engine.Run(0.2f);
+        Assert.True(promos.ShowMoreGamesIfLoaded());
     }
 
     [Fact]

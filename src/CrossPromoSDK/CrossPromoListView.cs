@@ -115,11 +115,10 @@ namespace CrossPromoSDK
 
             cachedCount++;
 
-            // The list counts as cached only once at least two entries report and every entry has
-            // reported; with zero or one entry this event never fires. Each entry unsubscribes
-            // after its first report, so a repeat report from the same entry does not raise the
-            // count.
-            if (cachedCount >= 2 && cachedCount >= listItemViews.Count)
+            // The list counts as cached once every entry has reported; with no entry this event
+            // never fires. Each entry unsubscribes after its first report, so a repeat report from
+            // the same entry does not raise the count.
+            if (cachedCount >= listItemViews.Count)
             {
                 if (OnCrossPromoListCached != null)
                 {
@@ -156,10 +155,6 @@ namespace CrossPromoSDK
         private void OnListItemClicked(CrossPromoModel model)
         {
             CrossPromoListItemView view = GetViewByID(model.ID);
-
-            // Unsubscribing after the first tap means each entry forwards at most one click until
-            // InitAd runs again.
-            view.OnCrossPromoListItemClicked -= OnListItemClicked;
 
             if (OnCrossPromoListItemClicked != null)
             {
