@@ -154,8 +154,6 @@ namespace CrossPromoSDK
 
         private void OnListItemClicked(CrossPromoModel model)
         {
-            CrossPromoListItemView view = GetViewByID(model.ID);
-
             if (OnCrossPromoListItemClicked != null)
             {
                 OnCrossPromoListItemClicked.Invoke(model);
