@@ -11,7 +11,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of ../shared/jobs.md, then the rules they rest on. The engine's state is static.
+// One test a job, then the rules they rest on. The engine's state is static.
 public class JobTests : IDisposable
 {
     readonly StringWriter output = new StringWriter();
@@ -79,7 +79,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J1_IntroTypesTheMissionAndANewMessageFromItsFirstLetter()
+    public void IntroTypesTheMissionAndANewMessageFromItsFirstLetter()
     {
         Text text = new GameObject().AddComponent<Text>();
         AnimSceneController intro = Make<AnimSceneController>("{}", "missionText", text);
@@ -94,7 +94,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J2_PlayNowLoadsTheGameAndKeepsThePersistentManagers()
+    public void PlayNowLoadsTheGameAndKeepsThePersistentManagers()
     {
         AudioManager audio = Make<AudioManager>();
         CrossPromoManager promos = Make<CrossPromoManager>();
@@ -107,7 +107,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J3_ScaleAndRotateAnimationsTweenAfterTheirDelayWithTheirLoop()
+    public void ScaleAndRotateAnimationsTweenAfterTheirDelayWithTheirLoop()
     {
         ScaleAnimation scale = Make<ScaleAnimation>("""{"scaleMultiplier":2,"duration":1,"startingDelay":0.5}""");
         RotateAnimation rotate = Make<RotateAnimation>("""{"angle":{"z":90},"duration":1,"loopType":"pingPong"}""");
@@ -120,7 +120,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J4_AnimationControllerScalesRotatesMovesAndFades()
+    public void AnimationControllerScalesRotatesMovesAndFades()
     {
         GameObject go = new GameObject();
         UIFader fader = Make<UIFader>("{}", "img", NewImage());
@@ -135,7 +135,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J5_FadeOutEndsWithTheImageDisabled()
+    public void FadeOutEndsWithTheImageDisabled()
     {
         Image image = NewImage();
         Make<UIFader>("{}", "img", image).Fade(UIFader.FADE.FadeOut, 1, 0.5f);
@@ -146,7 +146,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J6_AudioPlaysKeepsTheVolumeForZeroAndStaysOneInstance()
+    public void AudioPlaysKeepsTheVolumeForZeroAndStaysOneInstance()
     {
         AudioSource music = new GameObject().AddComponent<AudioSource>();
         AudioManager audio = Make<AudioManager>("{}", "musicSource", music, "sfxSource", music, "buttonClip", new AudioClip { name = "click" }, "gamePlayBGClip", new AudioClip { name = "play" });
@@ -159,7 +159,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J7_PrivacyDialogShowsUntilDecidedOrWhenForced()
+    public void PrivacyDialogShowsUntilDecidedOrWhenForced()
     {
         Make<AdsManager>("""{"accountUsed":"DalvaRen"}""");
         PrivacyPolicyDialog dialog = Make<PrivacyPolicyDialog>();
@@ -179,7 +179,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J8_WelcomeDialogShowsOnceWithItsTextFilledIn()
+    public void WelcomeDialogShowsOnceWithItsTextFilledIn()
     {
         Make<Configuration>("""{"isWelcomeRewardAvailable":true,"welcomeReward":50}""");
         Text text = new GameObject().AddComponent<Text>();
@@ -194,7 +194,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J9_ExitDialogFillsItsSlotsAndHidesTheRest()
+    public void ExitDialogFillsItsSlotsAndHidesTheRest()
     {
         CrossPromoManager promos = Promos("a:1,2,3");
         Image image = NewImage();
@@ -213,14 +213,14 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J10_PlatformButtonFollowsItsFlag()
+    public void PlatformButtonFollowsItsFlag()
     {
         Assert.False(Make<PlatformSpecificButton>().gameObject.activeSelf);
         Assert.True(Make<PlatformSpecificButton>("""{"enableAndroid":true}""").gameObject.activeSelf);
     }
 
     [Fact]
-    public void J11_PromosLoadTheFirstGenreThenTheOthersThenTheFallbackOrFail()
+    public void PromosLoadTheFirstGenreThenTheOthersThenTheFallbackOrFail()
     {
         foreach (string[] server in new[] { new[] { "a:1 b:1,2", "c:2,3" }, new[] { "a:1,2 b:2,3", "c:4" } })
         {
@@ -239,7 +239,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J12_BannersGetDistinctPromosAndAClickRefillsTheSlot()
+    public void BannersGetDistinctPromosAndAClickRefillsTheSlot()
     {
         CrossPromoManager promos = Promos("a:1,2,3,-4");
         Engine.Run(0.2f);
@@ -254,7 +254,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J13_IconsGetDistinctPromosWithIconImages()
+    public void IconsGetDistinctPromosWithIconImages()
     {
         CrossPromoManager promos = Promos("a:1,2,-3");
         Engine.Run(0.2f);
@@ -264,7 +264,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J14_MoreGamesShowsUpToFivePromosAndPlayHidesIt()
+    public void MoreGamesShowsUpToFivePromosAndPlayHidesIt()
     {
         CrossPromoManager promos = Promos("a:1,2,3,4,5,6,7");
         int shows = 0, plays = 0, taps = 0;
@@ -296,7 +296,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void J15_InterstitialShowsOnceCachedUnlessNoAds()
+    public void InterstitialShowsOnceCachedUnlessNoAds()
     {
         CrossPromoManager promos = Promos("a:2,3");
         Engine.Run(0.2f);
