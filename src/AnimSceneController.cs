@@ -19,7 +19,7 @@ public partial class AnimSceneController : MonoBehaviour {
     /// <summary>
     /// The index of the next letter to type; reset where a message starts.
     /// </summary>
-    private int l;
+    private int letterIndex;
 
     private void Start () {
         Invoke("Starter", 0.3f);
@@ -41,10 +41,10 @@ public partial class AnimSceneController : MonoBehaviour {
         // This stops any typing already running so two loops never add letters at the same time.
         StopAllCoroutines();
         isMissionTyping = false;
-        l = 0;
-        StartCoroutine(MissionCorutine(showtime, str));
+        letterIndex = 0;
+        StartCoroutine(MissionCoroutine(showtime, str));
     }
-    private IEnumerator MissionCorutine(float t , string str)
+    private IEnumerator MissionCoroutine(float t , string str)
     {
         // Each pass adds one character and then restarts itself, so 0.1s gives about ten letters
         // per second until the string runs out.
@@ -53,15 +53,15 @@ public partial class AnimSceneController : MonoBehaviour {
             yield return new WaitForSeconds(t);
             GetComponent<AudioSource>().PlayOneShot(clip);
             missionOne(str);
-            StartCoroutine(MissionCorutine(t, str));
+            StartCoroutine(MissionCoroutine(t, str));
         }
     }
     public void missionOne(string st)
     {
-        if (l < st.Length)
+        if (letterIndex < st.Length)
         {
-            missionText.text = missionText.text + st[l];
-            l++;
+            missionText.text = missionText.text + st[letterIndex];
+            letterIndex++;
         }
         else
         {
