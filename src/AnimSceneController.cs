@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-public partial class AnimSceneController : MonoBehaviour {
+public class AnimSceneController : MonoBehaviour {
 
     public Text missionText;
     public string mission1;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-public partial class ExitDialog : MonoBehaviour
+public class ExitDialog : MonoBehaviour
 {
     #region Fields
     [SerializeField] Image[] imagesRef;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class RotateAnimation : MonoBehaviour
+public class RotateAnimation : MonoBehaviour
 {
     [SerializeField] private Vector3 angle;
 
