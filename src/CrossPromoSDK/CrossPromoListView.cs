@@ -31,11 +31,11 @@ namespace CrossPromoSDK
             // listContent, and cachedCount and shownCount are not reset.
             listItemViews = new List<CrossPromoListItemView>();
 
-            GameObject gameObject = Resources.Load("Prefabs/CrossPromoMoreGamesItem") as GameObject;
+            GameObject itemPrefab = Resources.Load("Prefabs/CrossPromoMoreGamesItem") as GameObject;
 
             for (int i = 0; i < modelList.Count; i++)
             {
-                GameObject item = Utility.CreateChildUI(gameObject, listContent);
+                GameObject item = Utility.CreateChildUI(itemPrefab, listContent);
 
                 CrossPromoListItemView listItemView = item.GetComponent<CrossPromoListItemView>();
 
@@ -69,12 +69,12 @@ namespace CrossPromoSDK
 
             // Only children and grandchildren are turned on; deeper objects keep their own active
             // state.
-            foreach (Transform transform in this.transform)
+            foreach (Transform child in transform)
             {
-                transform.gameObject.SetActive(true);
-                foreach (Transform tmpTransform in transform)
+                child.gameObject.SetActive(true);
+                foreach (Transform grandchild in child)
                 {
-                    tmpTransform.gameObject.SetActive(true);
+                    grandchild.gameObject.SetActive(true);
                 }
             }
 
