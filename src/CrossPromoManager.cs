@@ -320,13 +320,7 @@ public class CrossPromoManager : MonoBehaviour {
 		if ((crossPromoAds == null) || (crossPromoAds.Count <= 0))
 			return null;
 		
-		int index = -1;
-		CrossPromoModel model = null;
-
-		index = Random.Range(0, crossPromoAds.Count);
-		model = crossPromoAds[index];
-
-		return model;
+		return crossPromoAds[Random.Range(0, crossPromoAds.Count)];
 	}
 
 	private CrossPromoModel GetBannerCrossPromo()
@@ -339,11 +333,10 @@ public class CrossPromoManager : MonoBehaviour {
 		if (crossPromoBanners.Count >= crossPromoAds.Count)
 			return null;
 		
-		int index = -1;
 		CrossPromoModel model = null;
 		int attempts = 0;
 		
-		index = Random.Range(0, crossPromoAds.Count);
+		int index = Random.Range(0, crossPromoAds.Count);
 		
 		// Walks the ads as a ring from a random start, so each entry is tried at most once. The
 		// first unused one that is not this game's own ID and has a banner image wins. With 4 ads
@@ -370,11 +363,10 @@ public class CrossPromoManager : MonoBehaviour {
 		if (crossPromoIcons.Count >= crossPromoAds.Count)
 			return null;
 		
-		int index = -1;
 		CrossPromoModel model = null;
 		int attempts = 0;
 		
-		index = Random.Range(0, crossPromoAds.Count);
+		int index = Random.Range(0, crossPromoAds.Count);
 		
 		while ((model == null) && (attempts++ < crossPromoAds.Count))
 		{
@@ -422,11 +414,10 @@ public class CrossPromoManager : MonoBehaviour {
 		if ((crossPromoAds == null) || (crossPromoAds.Count <= 0))
 			return null;
 		
-		int index = -1;
 		List<CrossPromoModel> result = new List<CrossPromoModel>();
 		int attempts = 0;
 	
-		index = Random.Range(0, crossPromoAds.Count);
+		int index = Random.Range(0, crossPromoAds.Count);
 
 		// Attempts are capped at the ad count, so a request for more views than there are suitable
 		// ads ends after one lap instead of looping.

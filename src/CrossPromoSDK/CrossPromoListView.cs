@@ -162,11 +162,9 @@ namespace CrossPromoSDK
 
         CrossPromoListItemView GetViewByID(long id)
         {
-            CrossPromoListItemView view = null;
-
             for (int i = 0; i < listItemViews.Count; i++)
             {
-                view = listItemViews[i];
+                CrossPromoListItemView view = listItemViews[i];
 
                 if (view.Model.ID == id)
                 {
